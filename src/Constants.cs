@@ -36,6 +36,8 @@ namespace QuavaRa
 		// numbers
 		public const int TutorialPhasesTotal = 5;
 
+		public static bool IsMobile => Application.isMobilePlatform;
+
 		/// <summary>
 		/// The string value is the ID; field names are only local labels. Several values equal
 		/// Character member names, e.g. BY_BOOK is "Bookface".

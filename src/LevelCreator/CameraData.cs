@@ -1,0 +1,9 @@
+namespace QuavaRa.LevelCreator
+{
+    [System.Serializable]
+    public class CameraData
+    {
+        public bool FlipX;
+        public bool FlipY;
+    }
+}

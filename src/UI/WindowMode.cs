@@ -1,0 +1,11 @@
+namespace QuavaRa.UI
+{
+    /// <summary>
+    /// A popup opens over the open windows; any other mode closes them first.
+    /// </summary>
+    public enum WindowMode
+    {
+        Normal,
+        Popup
+    }
+}

@@ -1,0 +1,10 @@
+namespace QuavaRa.UI
+{
+    public class MainMenu : Window
+    {
+    }
+
+    public class LevelSelect : Window
+    {
+    }
+}
