@@ -1240,7 +1240,7 @@ namespace QuavaRa
             string body = string.Format("{0}, {1}, {2}, {3}, {4}", platform, gameVersion, device, OS, lang);
             body = body.EscapeUrl();
 
-            string emailIntent = string.Format("mailto:{0}?subject={1}&body={2}", "support@mail.example", subject, body);
+            string emailIntent = string.Format("mailto:{0}?subject={1}&body={2}", Constants.SupportEmailAddress, subject, body);
             Application.OpenURL(emailIntent);
         }
 

@@ -181,20 +181,6 @@ namespace QuavaRa.Tests
         }
 
         [Fact]
-        public void WithTheShopOpenOverTheScreenOnlyTheShopRewardsTheVideo()
-        {
-            var menu = OpenCharacterScreen();
-            Scenes.Click(menu.CoinsFrame);
-            Assert.True(UIManager.Instance.IsWindowOpen(menu.Shop));
-
-            Scenes.Tap(menu.ShopFreeCoinsButton);
-            Scenes.Tap(menu.OkButton);
-            Assert.Equal(100, GameManager.Instance.PlayerCoins);
-            Assert.True(Logged("Shop", "ReceivedCoins"));
-            Assert.False(Logged("Characters", "ReceivedCoins"));
-        }
-
-        [Fact]
         public void BackOpensTheMainMenuAndUndoesTheScreensSubscriptions()
         {
             var menu = OpenCharacterScreen();

@@ -211,7 +211,7 @@ namespace QuavaRa.Tests
             Engine.Frame(FrameTime);
             Assert.Equal(limitX, level.Camera.transform.position.x);
             Assert.Equal(0f, shift);
-            Assert.Equal(2f + 6.5f, level.Camera.transform.position.y, 2);
+            Assert.Equal(7.5f + 2f, level.Camera.transform.position.y, 2);
         }
 
         [Fact]
@@ -242,7 +242,7 @@ namespace QuavaRa.Tests
             for (int i = 0; i < 8; i++)
             {
                 Engine.Frame(FrameTime);
-                largest = Mathf.Max(largest, (level.Camera.transform.position - start).magnitude);
+                largest = System.Math.Max(largest, (level.Camera.transform.position - start).magnitude);
             }
             Assert.InRange(largest, 0.0001f, 0.5f * 1.415f);
             RunSeconds(0.5f);

@@ -57,6 +57,7 @@ namespace QuavaRa.Tests
             RestartGame();
             Assert.Contains(GameScenes.Castle, GameManager.Instance.PlayerData.UnlockedWorlds);
 
+            Engine.Reset();
             menu = StartWithWorldTile(locked: true, coins: 299);
             Scenes.Tap(menu.WorldItem);
             Assert.True(UIManager.Instance.IsWindowOpen(menu.Shop));

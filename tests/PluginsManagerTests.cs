@@ -190,8 +190,9 @@ namespace QuavaRa.Tests
         public void AShopLinkOpensTheShopAtALaterStartAndOnComingBack()
         {
             StartGame();
+            Engine.Reset();
             FB.SetLaunchLink(ShopLink);
-            var menu = RestartGame();
+            var menu = StartGame();
             Assert.True(UIManager.Instance.IsWindowOpen(menu.Shop));
             Assert.True(UIManager.Instance.IsWindowOpen(menu.MainMenu));
 
@@ -213,8 +214,9 @@ namespace QuavaRa.Tests
         public void ALinkWithoutAnActionDoesNothing()
         {
             StartGame();
+            Engine.Reset();
             FB.SetLaunchLink("https://studio.example/app?from=mail");
-            var menu = RestartGame();
+            var menu = StartGame();
             Assert.False(UIManager.Instance.IsWindowOpen(menu.Shop));
         }
 
@@ -336,7 +338,7 @@ namespace QuavaRa.Tests
 
             plugins.EmailSupport();
             string subject = Uri.EscapeDataString(Application.productName + " " + ScriptLocalization.Support);
-            Assert.StartsWith("mailto:support@mail.example?subject=" + subject + "&body=Android%2C%201.0%2C%20", Application.OpenedUrls[0]);
+            Assert.StartsWith("mailto:" + Constants.SupportEmailAddress + "?subject=" + subject + "&body=Android%2C%201.0%2C%20", Application.OpenedUrls[0]);
             Assert.EndsWith(Uri.EscapeDataString(", English"), Application.OpenedUrls[0]);
             plugins.FreeGame();
             Assert.Equal("market://details?id=com.studio.freegame", Application.OpenedUrls[1]);
