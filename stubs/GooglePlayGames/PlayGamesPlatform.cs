@@ -4,67 +4,55 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 
-namespace GooglePlayGames.BasicApi
+namespace GooglePlayGames;
+
+public class PlayGamesPlatform : ISocialPlatform
 {
-    public class PlayGamesClientConfiguration
+    static PlayGamesPlatform _instance;
+    readonly LocalUser _user = new();
+    public readonly List<(string Id, double Progress)> ReportedProgress = new();
+    public readonly List<(string Board, long Score)> ReportedScores = new();
+
+    static PlayGamesPlatform()
     {
-        public class Builder
-        {
-            public PlayGamesClientConfiguration Build() => new();
-        }
+        Engine.Resetting += () => _instance = null;
     }
-}
 
-namespace GooglePlayGames
-{
-    public class PlayGamesPlatform : ISocialPlatform
+    public static PlayGamesPlatform Instance => _instance ??= new();
+    public ILocalUser localUser => _user;
+    public int LeaderboardUIShown { get; private set; }
+    public int AchievementsUIShown { get; private set; }
+
+    public static void InitializeInstance(BasicApi.PlayGamesClientConfiguration configuration) => _instance = new();
+
+    public static PlayGamesPlatform Activate()
     {
-        static PlayGamesPlatform _instance;
-        readonly LocalUser _user = new();
-        public readonly List<(string Id, double Progress)> ReportedProgress = new();
-        public readonly List<(string Board, long Score)> ReportedScores = new();
+        Social.Active = Instance;
+        return Instance;
+    }
 
-        static PlayGamesPlatform()
+    public void ReportProgress(string id, double progress, Action<bool> callback) => Report(callback, () => ReportedProgress.Add((id, progress)));
+    public void ReportScore(long score, string board, Action<bool> callback) => Report(callback, () => ReportedScores.Add((board, score)));
+    public void ShowAchievementsUI() => AchievementsUIShown++;
+    public void ShowLeaderboardUI() => LeaderboardUIShown++;
+
+    void Report(Action<bool> callback, Action keep)
+    {
+        if (_user.authenticated)
         {
-            Engine.Resetting += () => _instance = null;
+            keep();
         }
+        callback?.Invoke(_user.authenticated);
+    }
 
-        public static PlayGamesPlatform Instance => _instance ??= new();
-        public ILocalUser localUser => _user;
-        public int LeaderboardUIShown { get; private set; }
-        public int AchievementsUIShown { get; private set; }
+    class LocalUser : ILocalUser
+    {
+        public bool authenticated { get; private set; }
 
-        public static void InitializeInstance(BasicApi.PlayGamesClientConfiguration configuration) => _instance = new();
-
-        public static PlayGamesPlatform Activate()
+        public void Authenticate(Action<bool> callback)
         {
-            Social.Active = Instance;
-            return Instance;
-        }
-
-        public void ReportProgress(string id, double progress, Action<bool> callback) => Report(callback, () => ReportedProgress.Add((id, progress)));
-        public void ReportScore(long score, string board, Action<bool> callback) => Report(callback, () => ReportedScores.Add((board, score)));
-        public void ShowAchievementsUI() => AchievementsUIShown++;
-        public void ShowLeaderboardUI() => LeaderboardUIShown++;
-
-        void Report(Action<bool> callback, Action keep)
-        {
-            if (_user.authenticated)
-            {
-                keep();
-            }
-            callback?.Invoke(_user.authenticated);
-        }
-
-        class LocalUser : ILocalUser
-        {
-            public bool authenticated { get; private set; }
-
-            public void Authenticate(Action<bool> callback)
-            {
-                authenticated = true;
-                callback?.Invoke(true);
-            }
+            authenticated = true;
+            callback?.Invoke(true);
         }
     }
 }

@@ -26,7 +26,7 @@ public interface IStoreController
 
 public interface IExtensionProvider
 {
-    T GetExtension<T>() where T : IStoreExtension;
+    T GetExtension<T>();
 }
 
 public interface IStoreExtension
@@ -119,7 +119,7 @@ public static class UnityPurchasing
     {
         public ProductCollection products { get; } = new();
 
-        public T GetExtension<T>() where T : IStoreExtension => this is T extension ? extension : default;
+        public T GetExtension<T>() => this is T extension ? extension : default;
 
         public void RegisterPurchaseDeferredListener(Action<Product> callback)
         {
