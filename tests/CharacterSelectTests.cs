@@ -213,7 +213,7 @@ namespace QuavaRa.Tests
 
             Scenes.Tap(menu.CharacterPopupOkButton);
             menu.Plugins.ShowRewardedVideo();
-            Assert.False(GameManager.Instance.IsCharacterUnlocked((int)Character.Zombie));
+            Assert.Single(Facebook.Unity.FB.LoggedEvents, e => e.Name == "OfferCharacter");
             RestartGame();
             Assert.True(GameManager.Instance.IsCharacterUnlocked((int)Character.Bookface));
         }
