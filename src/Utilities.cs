@@ -26,13 +26,12 @@ namespace QuavaRa
 
     public static class Easing
     {
+        /// <summary>
+        /// Linear easing keeps the step as it is.
+        /// </summary>
         public static float EaseInOut(float linearStep, EasingType type)
         {
-            switch (type)
-            {
-                default:
-                    return linearStep;
-            }
+            return linearStep;
         }
     }
 

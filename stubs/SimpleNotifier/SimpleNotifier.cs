@@ -12,14 +12,13 @@ public static class SimpleNotifier
     {
         UnityEngine.Engine.Resetting += () =>
         {
-            Registered = false;
             Scheduled.Clear();
         };
     }
 
-    public static bool Registered { get; private set; }
-
-    public static void RegisterForNotifications() => Registered = true;
+    public static void RegisterForNotifications()
+    {
+    }
     public static void ScheduleNotification(DateTime fireTime, string title, string body) => Scheduled.Add((fireTime, title, body));
     public static void CancelAllNotifications() => Scheduled.Clear();
 }

@@ -114,15 +114,6 @@ public static class SupersonicEvents
             _totalCredits += credits;
         }
 
-        public void CloseOfferwall()
-        {
-            if (IsOfferwallOpen)
-            {
-                IsOfferwallOpen = false;
-                onOfferwallClosedEvent?.Invoke();
-            }
-        }
-
         public void SetRewardedVideoAvailable(bool available)
         {
             _videoAvailable = available;

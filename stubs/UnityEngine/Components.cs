@@ -68,7 +68,6 @@ namespace UnityEngine
         public void SetBool(string name, bool value) => bools[name] = value;
         public bool GetBool(string name) => bools.TryGetValue(name, out var v) && v;
         public void SetTrigger(string name) => Triggers.Add(name);
-        public void ResetTrigger(string name) => Triggers.RemoveAll(t => t == name);
         public void Play(string stateName) => CurrentState = stateName;
     }
 
@@ -149,12 +148,8 @@ namespace UnityEngine
     {
         public AudioClip clip { get; set; }
         public bool mute { get; set; }
-        public float volume { get; set; } = 1;
-        public bool isPlaying { get; private set; }
 
-        public void Play() => isPlaying = true;
-
-        public void PlayOneShot(AudioClip clip)
+        public void Play()
         {
         }
     }

@@ -122,19 +122,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue = "") => Data.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static void SetInt(string key, int value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value);
-        public static bool HasKey(string key) => Data.ContainsKey(key);
-
-        public static void DeleteKey(string key)
-        {
-            Data.Remove(key);
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Data.Clear();
-            Save();
-        }
 
         public static void Save()
         {
@@ -150,7 +137,7 @@ namespace UnityEngine
 
         public string url { get; }
         public string error { get; private set; }
-        public byte[] bytes { get; private set; }
+        byte[] bytes;
         public bool isDone => _done;
         public string text => bytes == null ? "" : Encoding.UTF8.GetString(bytes);
 

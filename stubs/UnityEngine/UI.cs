@@ -14,7 +14,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction> listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
         public void RemoveAllListeners() => listeners.Clear();
 
         public void Invoke()
@@ -75,9 +74,7 @@ namespace UnityEngine.UI
 
     public struct ColorBlock
     {
-        public Color normalColor { get; set; }
         public Color pressedColor { get; set; }
-        public Color disabledColor { get; set; }
     }
 
     [RequireComponent(typeof(RectTransform))]
@@ -90,7 +87,7 @@ namespace UnityEngine.UI
         public Button()
         {
             onClick = new ButtonClickedEvent();
-            colors = new ColorBlock { normalColor = Color.white, pressedColor = Color.white, disabledColor = Color.white };
+            colors = new ColorBlock { pressedColor = Color.white };
         }
 
         public ButtonClickedEvent onClick { get; set; }
