@@ -21,6 +21,7 @@ namespace QuavaRa.Example
         public const string AllCharactersId = "com.studio.game.allcharacters";
         public static readonly int[] CharacterPrices = { 0, 50, 150, 300, 500, 800, 1200, 1600, 2000 };
         public const int WorldUnlockPrice = 300;
+        public const int WorldLevels = 21;
 
         private static readonly string[] _soundNames =
         {
@@ -191,6 +192,8 @@ namespace QuavaRa.Example
             Set(menu.WorldItem, "_progressLabel", Label("Progress", tile.transform));
             Set(menu.WorldItem, "_unlockButton", unlockButton);
             Set(menu.WorldItem, "_unlockPrice", WorldUnlockPrice);
+            Set(menu.MainMenu, "_worldItems", new List<WorldItem> { menu.WorldItem });
+            Set(menu.MainMenu, "_levelsInWorld", WorldLevels);
         }
 
         private static void BuildCharacterSelect(Menu menu)

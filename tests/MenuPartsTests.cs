@@ -9,59 +9,43 @@ namespace QuavaRa.Tests
 {
     public class MenuPartsTests : GameTest
     {
-        private static Scenes.Menu StartWithWorldTile(bool locked, int coins)
+        [Fact]
+        public void AFreshStartShowsTheWorldTileLockedWithItsProgressAndPrice()
         {
             var menu = StartGame();
-            GameManager.Instance.PlayerCoins = coins;
-            menu.WorldItem.LastUnlockedLevel = 4;
-            menu.WorldItem.TotalLevels = 21;
-            menu.WorldItem.Locked = locked;
-            return menu;
-        }
-
-        [Fact]
-        public void ALockedWorldTileShowsTheLockerProgressAndPrice()
-        {
-            var menu = StartWithWorldTile(locked: true, coins: 0);
 
             Assert.True(Field<GameObject>(menu.WorldItem, "_locker").activeSelf);
-            Assert.Equal(0.4f, Field<ProgressBar>(menu.WorldItem, "_progressBar").Value, 4);
-            Assert.Equal("4/10", Field<Text>(menu.WorldItem, "_progressLabel").text);
+            Assert.Equal(0f, Field<ProgressBar>(menu.WorldItem, "_progressBar").Value);
+            Assert.Equal("0/10", Field<Text>(menu.WorldItem, "_progressLabel").text);
             Assert.Equal("300", Field<SkipLevelButton>(menu.WorldItem, "_unlockButton").PriceText);
         }
 
         [Fact]
-        public void TappingAnUnlockedTileOpensItsWorldsLevelSelect()
+        public void ALockedTileOpensTheShopWithoutCoinsAndIsBoughtWithThemForGood()
         {
-            var menu = StartWithWorldTile(locked: false, coins: 0);
+            var menu = StartGame();
+            GameManager.Instance.PlayerCoins = 299;
+            Scenes.Tap(menu.WorldItem);
+            Assert.True(UIManager.Instance.IsWindowOpen(menu.Shop));
+            Assert.False(UIManager.Instance.IsWindowOpen(menu.SystemPopup));
+            Scenes.Tap(menu.ShopBackButton);
 
+            GameManager.Instance.PlayerCoins = 340;
+            Scenes.Tap(menu.WorldItem);
+            Assert.Equal(ScriptLocalization.SpendCoins, menu.SystemPopup.TitleText);
+            Assert.Equal("-300", menu.SystemPopupCoins.text);
+            Scenes.Tap(menu.OkButton);
+            Assert.Equal(40, GameManager.Instance.PlayerCoins);
+            Assert.False(menu.WorldItem.Locked);
+            Assert.True(Logged("Game", "WorldUnlockBuy"));
+
+            menu = RestartGame();
+            Assert.False(menu.WorldItem.Locked);
             Scenes.Tap(menu.WorldItem);
             Assert.Equal(GameScenes.Castle, GameManager.Instance.WorldScene);
             Assert.Equal(MenuType.MainMenu, GameManager.Instance.DefaultMenu);
             Assert.True(UIManager.Instance.IsWindowOpen(menu.LevelSelect));
             Assert.False(UIManager.Instance.IsWindowOpen(menu.MainMenu));
-        }
-
-        [Fact]
-        public void TappingALockedTileBuysTheWorldWithCoinsOrOpensTheShopWithout()
-        {
-            var menu = StartWithWorldTile(locked: true, coins: 500);
-
-            Scenes.Tap(menu.WorldItem);
-            Assert.Equal(ScriptLocalization.SpendCoins, menu.SystemPopup.TitleText);
-            Assert.Equal("-300", menu.SystemPopupCoins.text);
-            Scenes.Tap(menu.OkButton);
-            Assert.Equal(200, GameManager.Instance.PlayerCoins);
-            Assert.False(menu.WorldItem.Locked);
-            Assert.True(Logged("Game", "WorldUnlockBuy"));
-            RestartGame();
-            Assert.Contains(GameScenes.Castle, GameManager.Instance.PlayerData.UnlockedWorlds);
-
-            Engine.Reset();
-            menu = StartWithWorldTile(locked: true, coins: 299);
-            Scenes.Tap(menu.WorldItem);
-            Assert.True(UIManager.Instance.IsWindowOpen(menu.Shop));
-            Assert.False(UIManager.Instance.IsWindowOpen(menu.SystemPopup));
         }
 
         [Fact]
