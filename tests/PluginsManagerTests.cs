@@ -112,7 +112,6 @@ namespace QuavaRa.Tests
             GameSettings.LastTimestamp = (double.Parse(GameSettings.LastTimestamp) - 30).ToString();
 
             menu = RestartGame();
-            Engine.Pause(false);
             Assert.Equal(70, menu.Plugins.RewardedVideoCooldown);
             RunSeconds(1f);
             Assert.Equal(69, menu.Plugins.RewardedVideoCooldown);
