@@ -253,7 +253,7 @@ namespace QuavaRa
                 GameSettings.IsFirstLaunch = !_isFirstLaunch;
             }
 
-			AdWordsConversionReporter.Init(_adWordsTrackingId, true, _adWordsTrackingId, _adWordsTrackingiOSLabel, _adWordsTrackingValue);
+			AdWordsConversionReporter.Init(_adWordsTrackingId, true, _adWordsTrackingAndroidLabel, _adWordsTrackingiOSLabel, _adWordsTrackingValue);
 
             GetAdvertisementIdAndTrackingEnabled();
 			GameServiceInit();

@@ -1,6 +1,7 @@
 using System.IO;
 using QuavaRa.Example;
 using QuavaRa.UI;
+using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
@@ -45,7 +46,12 @@ namespace QuavaRa.Tests
         [Fact]
         public void StartInitialisesThePluginsAndShowsTheMainMenuThenASecondStartLoadsTheSavedData()
         {
-            var menu = StartGame();
+            var menu = Scenes.LoadMenu();
+            menu.Plugins.AdWordsTrackingId = "AW-1";
+            menu.Plugins.AdWordsTrackingAndroidLabel = "android-label";
+            menu.Plugins.AdWordsTrackingiOSLabel = "ios-label";
+            menu.Plugins.AdWordsTrackingValue = "0.5";
+            Engine.Frame(FrameTime);
 
             Assert.True(UIManager.Instance.IsWindowOpen(menu.MainMenu));
             Assert.True(menu.MainMenu.gameObject.activeSelf);
@@ -57,6 +63,7 @@ namespace QuavaRa.Tests
             Assert.Equal(ProductType.NonConsumable, items[Scenes.AllCharactersId].Type);
             Assert.True(File.Exists(Path.Combine(DataPath, "RemoteData.dat")));
             Assert.Equal(2, menu.Plugins.StoreController.products.all.Length);
+            Assert.Equal(("AW-1", true, "android-label", "ios-label", "0.5"), AdWordsConversionReporter.InitArguments);
 
             GameManager.Instance.PlayerCoins = 75;
             GameManager.Instance.SyncPlayerData();
