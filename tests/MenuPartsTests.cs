@@ -94,6 +94,19 @@ namespace QuavaRa.Tests
             Assert.False(level.TapToLabel.IsBlinking);
             Assert.Equal(ScriptLocalization.Get("TapToButtons"), level.TapToLabel.Text);
             Assert.True(completed);
+
+            // The next phase opens on the same window and starts at its own first step.
+            var phases = Field<System.Collections.Generic.List<TutorialPhase>>(level.Tutorial, "_phases");
+            phases[0].GameObjects.Clear();
+            phases.Add(phases[0]);
+            GameSettings.TutorialPhase = 1;
+            completed = false;
+            level.Tutorial.Open();
+            Assert.Same(level.Tutorial.transform, level.HudButton.parent);
+            Assert.Equal("TutorialButtons0", level.HintLabel.text);
+            Scenes.Tap(level.ContinueButton);
+            Assert.Same(hud, level.HudButton.parent);
+            Assert.True(completed);
         }
 
         [Fact]

@@ -77,6 +77,7 @@ namespace QuavaRa.UI
                 if (item.Character == GameManager.Instance.PlayerData.SelectedCharacter)
                 {
                     _selectedIndex = item.Index;
+                    _characters[_currentPage].IsAnimating = false;
                     _currentPage = _selectedIndex;
                 }
 

@@ -73,6 +73,8 @@ namespace QuavaRa.UI {
 
             // Load points to describe:
             _phase = _phases[GameSettings.TutorialPhase];
+            _phaseIndex = 0;
+            _uiObjectParent = null;
             _hintPositions = new List<Vector2>();
             _cameraPositions = new List<Vector2>();
             // Only phase 0 builds camera positions, so other phases must have no GameObjects or
