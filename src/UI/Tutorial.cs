@@ -81,8 +81,8 @@ namespace QuavaRa.UI {
             // the camera lookup fails.
             if (GameSettings.TutorialPhase == 0) {
                 // First screen need the position so:
-                var robot = FindObjectOfType<Gem>().transform;
-                _phases[GameSettings.TutorialPhase].GameObjects.Add(robot);
+                var gem = FindObjectOfType<Gem>().transform;
+                _phases[GameSettings.TutorialPhase].GameObjects.Add(gem);
                 var saw = FindObjectOfType<Obstacle>().transform;
                 _phase.GameObjects.Add(saw);
 
@@ -110,7 +110,7 @@ namespace QuavaRa.UI {
                 // count in step with the lists.
                 var platform = FindObjectOfType<Platform>().transform;
                 _phase.GameObjects.Add(platform);
-                _hintPositions.Add(WorldToCanvas(_canvasRect, new Vector2((saw.position.x + robot.position.x) / 2f, platform.position.y)));
+                _hintPositions.Add(WorldToCanvas(_canvasRect, new Vector2((saw.position.x + gem.position.x) / 2f, platform.position.y)));
                 _cameraPositions.Add(_cameraOriginalPosition);
             }
             for (int i = 0; i < _phase.UiObjects.Count; i++) {
