@@ -49,8 +49,8 @@ namespace QuavaRa
                 // Only an exact scale of -1 counts as flipped, so a scaled sprite reads as not
                 // flipped.
                 return new LevelCreator.Flipped(
-                    (transform.localScale.x == -1f) ? true : false,
-                    (transform.localScale.y == -1f) ? true : false);
+                    transform.localScale.x == -1f,
+                    transform.localScale.y == -1f);
             }
         }
 
@@ -69,7 +69,7 @@ namespace QuavaRa
                 _spriteRenderer.color = currentColor;
             }
             // Only fully opaque counts as visible; mid-fade alpha reads as invisible.
-            get => _spriteRenderer.color.a == 1f ? true : false;
+            get => _spriteRenderer.color.a == 1f;
         }
 
         public float RotationZ

@@ -324,7 +324,7 @@ namespace QuavaRa
         public double ConvertToTimestamp(DateTime value)
         {
             TimeSpan span = (value - new DateTime(1970, 1, 1, 0, 0, 0, 0).ToLocalTime());
-            return (double) span.TotalSeconds;
+            return span.TotalSeconds;
         }
 
         private void RemoteDataInit()
@@ -603,9 +603,7 @@ namespace QuavaRa
 
         private IEnumerator ShowInterstitialAdWithTimeout()
         {
-            bool didShowedAd = false;
-
-            didShowedAd = CheckInterstitial();
+            bool didShowedAd = CheckInterstitial();
 
             if (!didShowedAd)
             {
