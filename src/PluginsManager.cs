@@ -1038,7 +1038,7 @@ namespace QuavaRa
                 dict.Add("Value", ae.Value);
             }
 
-            if (ae.Category == "Game")
+            if (ae.Category == Constants.Category.Game)
             {
                 if (!String.IsNullOrEmpty(ae.Deaths))
                 {
@@ -1086,7 +1086,7 @@ namespace QuavaRa
                 ht.Add("Value", ae.Value);
             }
 
-            if (ae.Category == "Game")
+            if (ae.Category == Constants.Category.Game)
             {
                 if (!String.IsNullOrEmpty(ae.Deaths))
                 {
@@ -1150,7 +1150,7 @@ namespace QuavaRa
                 conversionValue.Add("Value", ae.Value.ToString());
             }
 
-            if (ae.Category == "Game")
+            if (ae.Category == Constants.Category.Game)
             {
                 if (!String.IsNullOrEmpty(ae.Deaths))
                 {
@@ -1287,7 +1287,7 @@ namespace QuavaRa
                         SingletonMonoBehaviour<PluginsManager>.Instance.LogEvent(
                             new AnalyticsEvent
                             {
-                                Category = "System",
+                                Category = Constants.Category.System,
                                 Action = "PushOpen",
                                 Label = actionString,
                             }
@@ -1312,7 +1312,7 @@ namespace QuavaRa
             LogEvent(
                 new AnalyticsEvent
                 {
-                    Category = "System",
+                    Category = Constants.Category.System,
                     Action = "UniRate",
                     Label = "Rate",
                 }
@@ -1324,7 +1324,7 @@ namespace QuavaRa
             LogEvent(
                 new AnalyticsEvent
                 {
-                    Category = "System",
+                    Category = Constants.Category.System,
                     Action = "UniRate",
                     Label = "Cancel",
                 }
@@ -1336,7 +1336,7 @@ namespace QuavaRa
             LogEvent(
                 new AnalyticsEvent
                 {
-                    Category = "System",
+                    Category = Constants.Category.System,
                     Action = "UniRate",
                     Label = "Remind",
                 }

@@ -127,14 +127,14 @@ namespace QuavaRa.UI
             AudioManager.Instance.PlaySfx("GoldenButtonClicked");
             PluginsManager.Instance.ShowRewardedVideo();
             // Label is "world-level", e.g. world 2 level 5 gives "2-5".
-            PluginsManager.Instance.LogEvent(new AnalyticsEvent { Category = "Game", Action = "OfferRedeem", Label = string.Format("{0}-{1}", GameManager.Instance.WorldIndex, GameManager.Instance.LevelNumber) });
+            PluginsManager.Instance.LogEvent(new AnalyticsEvent { Category = Constants.Category.Game, Action = "OfferRedeem", Label = string.Format("{0}-{1}", GameManager.Instance.WorldIndex, GameManager.Instance.LevelNumber) });
         }
 
         public void OnCancelButtonClicked()
         {
             AudioManager.Instance.PlaySfx("ButtonClicked");
             UIManager.Instance.CloseActiveWindow();
-            PluginsManager.Instance.LogEvent(new AnalyticsEvent { Category = "Game", Action = "OfferCancel", Label = string.Format("{0}-{1}", GameManager.Instance.WorldIndex, GameManager.Instance.LevelNumber) });
+            PluginsManager.Instance.LogEvent(new AnalyticsEvent { Category = Constants.Category.Game, Action = "OfferCancel", Label = string.Format("{0}-{1}", GameManager.Instance.WorldIndex, GameManager.Instance.LevelNumber) });
         }
 
         /// <summary>
@@ -152,7 +152,7 @@ namespace QuavaRa.UI
             _bodyLabel.gameObject.SetActive(true);
             _bodyLabel.text = string.Format(I2.Loc.ScriptLocalization.NewCharacterUnlocked, ((Character)_characterToUnlock).ToString()).ToUpper();
             _icon.color = _iconEnabledColor;
-            PluginsManager.Instance.LogEvent(new AnalyticsEvent { Category = "Game", Action = "OfferCharacter", Label = ((Character)_characterToUnlock).ToString() });
+            PluginsManager.Instance.LogEvent(new AnalyticsEvent { Category = Constants.Category.Game, Action = "OfferCharacter", Label = ((Character)_characterToUnlock).ToString() });
         }
     }
 

@@ -116,7 +116,7 @@ namespace QuavaRa.UI
         {
             AudioManager.Instance.PlaySfx("GoldenButtonClicked");
             PluginsManager.Instance.ShowRewardedVideo();
-            PluginsManager.Instance.LogEvent(new AnalyticsEvent { Category = "Characters", Action = "GetCoins" });
+            PluginsManager.Instance.LogEvent(new AnalyticsEvent { Category = Constants.Category.Characters, Action = "GetCoins" });
         }
 
         public void OnSelectButtonClicked()
@@ -181,7 +181,7 @@ namespace QuavaRa.UI
                             _selectButton.Text = I2.Loc.ScriptLocalization.Select;
                         }
 
-                        PluginsManager.Instance.LogEvent(new AnalyticsEvent { Category = "Characters", Action = "CharacterUnlock", Label = _characters[index].Character.ToString(), Value = -_characters[index].Price });
+                        PluginsManager.Instance.LogEvent(new AnalyticsEvent { Category = Constants.Category.Characters, Action = "CharacterUnlock", Label = _characters[index].Character.ToString(), Value = -_characters[index].Price });
                         var popup = UIManager.Instance.GetWindow<CharacterPopup>();
                         popup.Type = CharacterPopupType.Unlocked;
                         popup.CharacterToUnlock = (int)_characters[index].Character;
@@ -208,7 +208,7 @@ namespace QuavaRa.UI
                     _horizontalScrollSnap.ChangeScreen(index, true);
                     AudioManager.Instance.PlaySfx("TankSelected");
                     GameManager.Instance.SyncPlayerData();
-                    PluginsManager.Instance.LogEvent(new AnalyticsEvent { Category = "Characters", Action = "CharacterSelect", Label = _characters[index].Character.ToString() });
+                    PluginsManager.Instance.LogEvent(new AnalyticsEvent { Category = Constants.Category.Characters, Action = "CharacterSelect", Label = _characters[index].Character.ToString() });
                 }
             }
         }
@@ -260,7 +260,7 @@ namespace QuavaRa.UI
                     PluginsManager.Instance.RewardedVideoTimer(PluginsManager.Instance.RemoteData.DelayBetweenRewardedVideo);
                     _freeCoinsButton.Interactable = false;
                     _freeCoinsButton.ApplyTimer(PluginsManager.Instance.RewardedVideoCooldown);
-                    PluginsManager.Instance.LogEvent(new AnalyticsEvent { Category = "Characters", Action = "ReceivedCoins", Value = PluginsManager.Instance.RemoteData.WatchVideoReward });
+                    PluginsManager.Instance.LogEvent(new AnalyticsEvent { Category = Constants.Category.Characters, Action = "ReceivedCoins", Value = PluginsManager.Instance.RemoteData.WatchVideoReward });
                 };
 
                 UIManager.Instance.OpenWindow(window);

@@ -148,8 +148,8 @@ namespace QuavaRa.UI
 			Product product = PluginsManager.Instance.StoreController.products.all[index];
 			PluginsManager.Instance.PurchaseItem(product);
 			string skuLastWord = product.definition.id.Split('.').Last();
-            string title = String.Format("{0}-{1}", "CLK", skuLastWord);
-            PluginsManager.Instance.LogEvent(new AnalyticsEvent { Category = "Shop", Action = title });
+            string title = String.Format("{0}-{1}", Constants.ClickAbbr, skuLastWord);
+            PluginsManager.Instance.LogEvent(new AnalyticsEvent { Category = Constants.Category.Shop, Action = title });
 		}
 
 
@@ -157,7 +157,7 @@ namespace QuavaRa.UI
         {
             AudioManager.Instance.PlaySfx("GoldenButtonClicked");
             PluginsManager.Instance.ShowRewardedVideo();
-            PluginsManager.Instance.LogEvent(new AnalyticsEvent { Category = "Shop", Action = "GetCoins" });
+            PluginsManager.Instance.LogEvent(new AnalyticsEvent { Category = Constants.Category.Shop, Action = "GetCoins" });
         }
 
 
@@ -165,7 +165,7 @@ namespace QuavaRa.UI
         {
             AudioManager.Instance.PlaySfx("ButtonClicked");
             PluginsManager.Instance.RestorePurchases();
-            PluginsManager.Instance.LogEvent(new AnalyticsEvent { Category = "Shop", Action = "Restore" });
+            PluginsManager.Instance.LogEvent(new AnalyticsEvent { Category = Constants.Category.Shop, Action = "Restore" });
         }
 
 
@@ -185,7 +185,7 @@ namespace QuavaRa.UI
                 PluginsManager.Instance.RewardedVideoTimer(PluginsManager.Instance.RemoteData.DelayBetweenRewardedVideo);
                 _freeCoinsButton.Interactable = false;
                 _freeCoinsButton.ApplyTimer(PluginsManager.Instance.RewardedVideoCooldown);
-                PluginsManager.Instance.LogEvent(new AnalyticsEvent { Category = "Shop", Action = "ReceivedCoins", Value = PluginsManager.Instance.RemoteData.WatchVideoReward });
+                PluginsManager.Instance.LogEvent(new AnalyticsEvent { Category = Constants.Category.Shop, Action = "ReceivedCoins", Value = PluginsManager.Instance.RemoteData.WatchVideoReward });
             };
             UIManager.Instance.OpenWindow(window);
         }
@@ -236,8 +236,8 @@ namespace QuavaRa.UI
                 Quantity = 1
             });
             string skuLastWord = product.definition.id.Split('.').Last();
-            string title = String.Format("{0}-{1}", "IAP", skuLastWord);
-            PluginsManager.Instance.LogEvent(new AnalyticsEvent { Category = "Shop", Action = title, Value = item.Type == ProductType.Consumable ? item.Value : (long?)null });
+            string title = String.Format("{0}-{1}", Constants.InAppPurchaseAbbr, skuLastWord);
+            PluginsManager.Instance.LogEvent(new AnalyticsEvent { Category = Constants.Category.Shop, Action = title, Value = item.Type == ProductType.Consumable ? item.Value : (long?)null });
         }
 
 
@@ -319,7 +319,7 @@ namespace QuavaRa.UI
             window.OnOkClicked = () =>
             {
                 _coinsFrame.UpdateValue();
-                PluginsManager.Instance.LogEvent(new AnalyticsEvent { Category = "Offerwall", Action = "ReceivedCoins", Value = coins, Label = offerwall });
+                PluginsManager.Instance.LogEvent(new AnalyticsEvent { Category = Constants.Category.Offerwall, Action = "ReceivedCoins", Value = coins, Label = offerwall });
                 PluginsManager.Instance.GetSupersonicOffferwallCredits();
             };
             UIManager.Instance.OpenWindow(window);

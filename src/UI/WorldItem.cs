@@ -128,7 +128,7 @@ namespace QuavaRa.UI {
                     // Hides the locker. The progress display is only refreshed when locking.
                     Locked = false;
                     PluginsManager.Instance.LogEvent(new AnalyticsEvent() {
-                        Category = "Game",
+                        Category = Constants.Category.Game,
                         Action = "WorldUnlockBuy",
                         Label = string.Format("{0}", _worldIndex),
                         Value = -_unlockPrice
